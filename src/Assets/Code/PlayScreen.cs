@@ -225,13 +225,13 @@ namespace Assets.Code {
 
 			// Create & set the car & its sprites
 			levelGO = GameObject.Find("Level");
-			level = levelGO.GetComponent<Level>();
 
 			GameObject startPosition = GameObject.Find("Level/Start Position");
 			if(levelGO == null || startPosition == null) {
 				Debug.LogError("Can't initialize level. Scene name: " + Application.loadedLevelName);
 				return;
 			}
+			level = levelGO.GetComponent<Level>();
 
 			onShake = new Subject<Unit>();
 			

@@ -44,6 +44,8 @@ namespace Assets.Code {
             });
         }
 
+        protected override void init() { textOutlines(selectedWorld); }
+
         public void init(IObservable<Option<LORVARELGame.ShowIncentivizedAd>> currentIncentivized) {
             currentIncentivized.subscribe(incOpt => {
                 watchAds.gameObject.SetActive(incOpt.isDefined || Application.isEditor || Application.platform == RuntimePlatform.WindowsPlayer);

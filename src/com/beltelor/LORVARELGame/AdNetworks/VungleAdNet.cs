@@ -56,8 +56,8 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
       };
 
       var interstitialFns = interEnabled.opt(() => new InterstitialFns(
-        refresh: () => {},
-        show: () => {
+        refreshInterstitialFn: () => {},
+        showInterstitialFn: () => {
           if (Vungle.isAdvertAvailable()) {
             // Set before playAd so observers see the ad as showing even before onAdStartedEvent
             // fires.
@@ -69,8 +69,8 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
         }
       ));
       var incentivizedFns = incEnabled.opt(() => new IncentivizedFns(
-        hasIncentivized: Vungle.isAdvertAvailable,
-        internalShowIncentivized: () => {
+        hasIncentivizedFn: Vungle.isAdvertAvailable,
+        showIncentivizedFn: () => {
           var f = new FutureImpl<bool>();
           videoInterstitialPlaying.value = true;
           // Must be stored before playAd so a viewed event raised during the call still finds the

@@ -8,10 +8,9 @@ using com.beltelor.LORVARELLib.Extensions;
 using com.beltelor.LORVARELLib.Functional;
 using com.beltelor.LORVARELGame.Config;
 using com.beltelor.LORVARELGame.Extensions;
-using com.beltelor.LORVARELGame.UnityUtils.Config;
 using com.beltelor.LORVARELLib.Reactive;
-using com.beltelor.LORVARELLib.Logic;
-using ValsaViaUtils.Config;
+using com.beltelor.LORVARELLib.Concurrent;
+using Assets.Vendor.LORVARELGame.TLPIAB;
 
 namespace com.beltelor.LORVARELGame.Config {
   /// <summary>
