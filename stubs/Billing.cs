@@ -32,7 +32,7 @@ namespace Assets.Vendor.LORVARELGame.TLPIAB {
     public static Future<SkuQuery> querySKU(string sku) => Future.successful(new SkuQuery(of(purchased, sku, false).value));
     public static IRxVal<Option<SkuDetails>> skuDetails(string sku) => of(details, sku, F.none<SkuDetails>());
     public static void setPrice(string sku, string price) => of(details, sku, F.none<SkuDetails>()).value = F.some(new SkuDetails(price));
-    public static void markPurchased(string sku) => of(purchased, sku, false).value = true;
+    public static void markPurchased(string sku, bool isPurchased = true) => of(purchased, sku, false).value = isPurchased;
 
     static RxRef<A> of<A>(Dictionary<string, RxRef<A>> refs, string sku, A initial) {
       if (!refs.TryGetValue(sku, out var r)) refs[sku] = r = RxRef.a(initial);
