@@ -17,7 +17,7 @@ using Object = UnityEngine.Object;
 /// </summary>
 public static class Scenes {
   public static readonly string root = findRoot(AppContext.BaseDirectory);
-  public static readonly string configUrl = "file://" + Path.Combine(root, "stubs", "config", "fun-kid-racing.json");
+  public static readonly string configUrl = "file://" + Path.Combine(root, "stubs", "config", "game.json");
   public static WorldSelectScreen worldSelect;
   public static WorldUnlockScreen worldUnlock;
   public static PlayScreen play;

@@ -68,8 +68,9 @@ public class RoundTests {
     Assert.Equal(1, shakes);
 
     Scenes.play.gotForce();
+    Scenes.run(5);
     body.velocity += new Vector2(20, 0);
-    Scenes.run(6);
+    Scenes.run(1);
     Assert.Equal(1, shakes);
     body.velocity += new Vector2(20, 0);
     Scenes.run(1);

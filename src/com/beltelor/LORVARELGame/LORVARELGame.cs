@@ -64,14 +64,14 @@ namespace com.beltelor.LORVARELGame {
 
     void setup(LORVARELConfig config) {
       var iap = config.iap.map(t => new IAPData(t._1, t._2));
-      var makeAds = (System.Action) (() => _ads.completeSuccess(new LORVARELAds(config, this)));
-      if (config.adsEnabledWhen is AdsEnabledWhen.IfNotPurchased) {
-        if (iap.isDefined) iap.each(d => d.noAdsPurchasedOnStart.onSuccess(purchased => { if (!purchased) makeAds(); }));
-        else makeAds();
-      }
+      if (config.adsEnabledWhen is AdsEnabledWhen.IfNotPurchased)
+        iap.map(d => d.noAdsPurchasedOnStart).getOrElse(Future.successful(false))
+          .onSuccess(purchased => { if (!purchased) makeAds(config); });
       else if (config.adsEnabledWhen is AdsEnabledWhen.Unlicensed unlicensed)
         LicenseChecker.isLicensed(unlicensed.androidPublicKey, unlicensed.timeoutS)
-          .onSuccess(licensed => { if (!licensed) makeAds(); });
+          .onSuccess(licensed => { if (!licensed) makeAds(config); });
     }
+
+    void makeAds(LORVARELConfig config) { _ads.completeSuccess(new LORVARELAds(config, this)); }
   }
 }
