@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using Assets.Code;
 using Assets.Vendor.LORVARELGame.TLPIAB;
 using com.beltelor.LORVARELGame;
 using com.beltelor.LORVARELGame.AdNetworks;

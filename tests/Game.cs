@@ -17,6 +17,7 @@ static class Game {
     Application.platform = RuntimePlatform.Android;
     Application.isEditor = false;
     Physics2D.gravity = Vector2.zero;
+    Time.timeScale = 1;
     Input.mouseButton = false;
     Input.acceleration = Vector3.zero;
     Input.setKey(KeyCode.Space, false);

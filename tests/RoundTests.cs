@@ -1,4 +1,3 @@
-using Assets.Code;
 using com.beltelor.LORVARELLib.Functional;
 using UnityEngine;
 using Xunit;
@@ -103,6 +102,26 @@ public class RoundTests {
     Input.mousePosition = new Vector3(1200, 300, 0);
     Scenes.run(30);
     Assert.True(Scenes.play.car.body.velocity.x > 0);
+  }
+
+  [Fact]
+  public void onlyInTheEditorATogglesGoAndSHoldsFastTime() {
+    Game.start();
+    Engine.click(Scenes.worldButton(1));
+    foreach (var editor in new[] { false, true }) {
+      Application.isEditor = editor;
+      Input.setKey(KeyCode.A, true);
+      Scenes.run(1);
+      Input.setKey(KeyCode.A, false);
+      Scenes.run(10);
+      Assert.Equal(editor, Scenes.play.car.body.velocity.x > 0);
+    }
+    Input.setKey(KeyCode.S, true);
+    Scenes.run(2);
+    Assert.Equal(5, Time.timeScale);
+    Input.setKey(KeyCode.S, false);
+    Scenes.run(1);
+    Assert.Equal(1, Time.timeScale);
   }
 
   [Fact]

@@ -30,8 +30,7 @@ namespace UnityEngine {
   }
 
   public class AndroidJavaProxy {
-    public readonly string javaInterface;
-    public AndroidJavaProxy(string javaInterface) { this.javaInterface = javaInterface; }
+    public AndroidJavaProxy(string javaInterface) {}
 
     public virtual AndroidJavaObject Invoke(string methodName, object[] args) {
       GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(this, args);

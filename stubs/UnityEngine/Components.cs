@@ -44,7 +44,7 @@ namespace UnityEngine {
     }
   }
 
-  public enum TransparencySortMode { Default, Perspective, Orthographic }
+  public enum TransparencySortMode { Default, Orthographic }
 
   public class Camera : Component {
     public TransparencySortMode transparencySortMode;
@@ -61,9 +61,8 @@ namespace UnityEngine {
 
   public class AudioSource : Component {
     public float pitch = 1;
-    public bool isPlaying { get; private set; }
-    public void Play() => isPlaying = true;
-    public void Stop() => isPlaying = false;
+    public void Play() {}
+    public void Stop() {}
     public void PlayOneShot(AudioClip clip, float volume = 1) {}
   }
 

@@ -35,9 +35,7 @@ namespace UnityEngine {
     public Color(float r, float g, float b, float a = 1) { this.r = r; this.g = g; this.b = b; this.a = a; }
   }
 
-  public struct Rect {
-    public float x, y, width, height;
-  }
+  public struct Rect {}
 
   public static class Mathf {
     public static float Lerp(float a, float b, float t) => a + (b - a) * Math.Clamp(t, 0, 1);
@@ -58,7 +56,7 @@ namespace UnityEngine {
   }
 
   public static class Screen {
-    public static int width = 1280, height = 720;
+    public static int width = 1280;
   }
 
   public static class SystemInfo {
