@@ -1,5 +1,5 @@
 // Stand-ins for the ad SDKs (Vungle, StartApp, Leadbolt's AppTracker, InMobi's IMInterstitial): ads
-// load at once and are shown through to the end; each show is logged.
+// load at once and are shown through to the end unless the host sets otherwise; each show is logged.
 using System;
 using System.Collections.Generic;
 using com.beltelor.LORVARELGame.AdNetworks;
@@ -9,6 +9,8 @@ public static class Vungle {
   public static event Action onAdStartedEvent, onAdEndedEvent;
   public static event Action<double, double> onAdViewedEvent;
   static bool initialized;
+  /// <summary>Host-set: the seconds watched of the 30 s video before it is closed.</summary>
+  public static double watched = 30;
 
   public static void init(string androidAppId, string iosAppId) => initialized = true;
   public static bool isAdvertAvailable() => initialized;
@@ -16,7 +18,7 @@ public static class Vungle {
   public static void playAd(bool incentivized, string user) {
     Debug.Log(incentivized ? "Vungle: rewarded video shown" : "Vungle: video shown");
     onAdStartedEvent?.Invoke();
-    onAdViewedEvent?.Invoke(30, 30);
+    onAdViewedEvent?.Invoke(watched, 30);
     onAdEndedEvent?.Invoke();
   }
 }
@@ -25,11 +27,17 @@ public class AppTrackerAndroid : MonoBehaviour {
   public static event Action<string> onModuleCachedEvent, onModuleClosedEvent, onModuleLoadedEvent;
   public static event Action<string, string, bool> onModuleFailedEvent;
   public static event Action<bool> onMediaFinishedEvent;
+  /// <summary>Host-set: the video module fails to load.</summary>
+  public static bool videoFails;
 
   public static void startSession(string appKey) {}
   public static void loadModuleToCache(string placement) => onModuleCachedEvent?.Invoke(placement);
 
   public static void loadModule(string placement) {
+    if (placement == "video" && videoFails) {
+      onModuleFailedEvent?.Invoke(placement, "no fill", false);
+      return;
+    }
     Debug.Log("Leadbolt: " + placement + " shown");
     onModuleLoadedEvent?.Invoke(placement);
     if (placement == "video") onMediaFinishedEvent?.Invoke(true);

@@ -57,6 +57,10 @@ public class AdsTests {
       Assert.True(incentivized.has());
       Assert.Equal("Some(True)", incentivized.show().pureValue.ToString());
     }
+    AppTrackerAndroid.videoFails = true;
+    Vungle.watched = 5;
+    foreach (var apply in new[] { providers[0], providers[2] })
+      Assert.Equal("Some(False)", apply(config()).getOrElse(null).incentivized.getOrElse(null).show().pureValue.ToString());
   }
 
   [Fact]

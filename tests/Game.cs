@@ -23,6 +23,8 @@ static class Game {
     Input.setKey(KeyCode.Space, false);
     TLPIAB.supported = true;
     IMInterstitial.noFill = false;
+    AppTrackerAndroid.videoFails = false;
+    Vungle.watched = 30;
     return Scenes.start(configUrls);
   }
 

@@ -44,6 +44,14 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
       AppTrackerAndroid.onModuleClosedEvent += placement => { if (placement == "inapp") interstitialShowing.value = false; };
       AppTrackerAndroid.onModuleFailedEvent += (placement, error, cached) =>
         moduleFailed(String.Format("placement={0} cached={1} error={2}", placement, cached, error));
+      // A video that fails to load ends a pending incentivized show unwatched and caches the next one.
+      AppTrackerAndroid.onModuleFailedEvent += (placement, error, cached) => {
+        if (placement == "video") incentivizedVideoWatched.each(f => {
+          f.completeSuccess(false);
+          incentivizedVideoWatched = F.none<FutureImpl<bool>>();
+          AppTrackerAndroid.loadModuleToCache("video");
+        });
+      };
       AppTrackerAndroid.onModuleLoadedEvent += BaseAdNetworkProvider.loggerS("LeadboltDirect", "onModuleLoadedEvent");
       AppTrackerAndroid.onModuleLoadedEvent += placement => { if (placement == "inapp") interstitialShowing.value = true; };
       // This completes only a pending incentivized show, then clears it and caches the next video.

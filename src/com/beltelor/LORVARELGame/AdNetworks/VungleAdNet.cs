@@ -42,8 +42,8 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
         log0("onAdStartedEvent");
       };
       Vungle.onAdEndedEvent += log0("onAdEndedEvent");
-      // Only this event resolves a pending reward, always with true, whatever timeWatched is; an
-      // incentivized ad that never fires it leaves its future incomplete.
+      // Only this event resolves a pending reward, with true only when most (80%) of the ad was
+      // watched; an incentivized ad that never fires it leaves its future incomplete.
       Vungle.onAdViewedEvent += (timeWatched, totalDuration) => {
         log("onAdViewedEvent")(string.Format(
           "[watched:{0}] [total duration:{1}]", timeWatched, totalDuration
@@ -51,7 +51,7 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
         // Clearing the flag here, not in onAdEndedEvent, means the showing state lasts until the
         // viewed event arrives.
         videoInterstitialPlaying.value = false;
-        videoWatched.each(f => f.completeSuccess(true));
+        videoWatched.each(f => f.completeSuccess(timeWatched >= totalDuration * 0.8));
         videoWatched = Option<FutureImpl<bool>>.None;
       };
 
