@@ -89,12 +89,11 @@ namespace Assets.Code {
             LORVARELGame.instance.configuration.onSuccess(config => {
                 F.doTry(() => {
                 	var playBtnConfig = config.underlying.getSubConfig("game.play-button-pos-new");
-	                var rightTop = F.t(playBtnConfig.getFloat("right"), playBtnConfig.getFloat("top"));
 
                 	var rt = goButtonImage.GetComponent<RectTransform>();
                     // Config values are scaled by 900, so right 0.1 and top 0.05 give a position
                     // of (-90, -45).
-                    rt.anchoredPosition = new Vector2(-900 * rightTop._1, -900 * rightTop._2);
+                    rt.anchoredPosition = new Vector2(-900 * playBtnConfig.getFloat("right"), -900 * playBtnConfig.getFloat("top"));
 	                playBtnConfig.optFloat("scale").each(s => {
 		                rt.localScale = Vector3.one * s;
 		                F.opt(goButtonImage.GetComponent<SinusoidScale>()).each(c => {
@@ -116,7 +115,7 @@ namespace Assets.Code {
 			// half drives back. A touch exactly on the middle does neither.
 			return Input.GetMouseButton(0) && Input.mousePosition.x > UnityEngine.Screen.width / 2f;
 		}
-        private bool goBackouching() {
+        private bool goBackTouching() {
         	return Input.GetMouseButton(0) && Input.mousePosition.x < UnityEngine.Screen.width / 2f;
         }
 
@@ -136,7 +135,7 @@ namespace Assets.Code {
 
 			bool goBack = false;
 			if (advancedMode) {
-				goBack = goBackouching();
+				goBack = goBackTouching();
 				goBack |= Input.GetKey(KeyCode.JoystickButton1);
 				goBack |= Input.GetKey(KeyCode.LeftArrow);
 			}
@@ -252,7 +251,7 @@ namespace Assets.Code {
 			state = PlayState.PLAYING;
 
 			// Car creation
-            car = (BaseCar) Instantiate(carPrefab);
+            car = Instantiate(carPrefab);
             car.transform.position = startPosition.transform.position.with3(z: F.some(world.carZ));
 			car.addSprites(carSprites);
 			car.init(true);
@@ -280,8 +279,7 @@ namespace Assets.Code {
 			}
 
 			// Interpolate rigidbody graph positions in FixedUpdate
-			Rigidbody2D[] rigidbodies = GameObject.FindObjectsOfType<Rigidbody2D>();
-			foreach(var rigidbody in rigidbodies) {
+			foreach(var rigidbody in GameObject.FindObjectsOfType<Rigidbody2D>()) {
 				// Smooths rigidbody rendering between physics steps, because the camera follows in
 				// Update.
 				rigidbody.interpolation = RigidbodyInterpolation2D.Interpolate;
