@@ -80,7 +80,7 @@ public class ConfigTests {
     Game.start();
     var on = ABTestWithGA.a("go-button", new JsonConfig("{\"variants\": [{\"name\": \"only\", \"weight\": 1}]}"));
     on.registerView();
-    on.registerAcion("clicked");
+    on.registerAction("clicked");
     var off = ABTestWithGA.a("go-button", new JsonConfig("{\"use-analytics\": false, \"variants\": [{\"name\": \"only\", \"weight\": 1}]}"));
     off.registerView();
     Assert.Equal(new[] { "event AB go-button / only / AB View", "event AB go-button / only / clicked" }, Game.hits.Skip(1));

@@ -52,7 +52,7 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
         onError: () => {}
       );
       // The display callbacks do nothing, so this provider reports no showing state.
-      var intersitialShowListener = new StartAppAdDisplayListener(
+      var interstitialShowListener = new StartAppAdDisplayListener(
         onAdShow: () => {},
         onAdHide: () => {},
         onAdNotDisplayed: () => {}
@@ -66,7 +66,7 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
             // The flag is cleared before showing, so each loaded ad is shown at most once.
             if (hasInterstitial) {
               hasInterstitial = false;
-              ads.showAd(intersitialShowListener);
+              ads.showAd(interstitialShowListener);
               return true;
             }
             else return false;

@@ -252,16 +252,11 @@ namespace com.beltelor.LORVARELGame.Config {
       this.adNetworks = adNetworks;
     }
 
-    /// <summary>
-    /// The format indices are out of order on purpose to match the argument list: {7} is
-    /// globalDelay, {5} globalCooldown, {6} adNetworks. Keep indices and arguments in step when
-    /// editing.
-    /// </summary>
     public override string ToString() {
       return string.Format(
-        "Interstitials[startDelay: {0}, quitDelay: {1}, manual: {2}, midgame: {3}, refreshPeriod: {4}, globalDelay: {7}, globalCooldown: {5}, adNetworks: {6}]",
+        "Interstitials[startDelay: {0}, quitDelay: {1}, manual: {2}, midgame: {3}, refreshPeriod: {4}, globalDelay: {5}, globalCooldown: {6}, adNetworks: {7}]",
         startDelay, quitDelay, manual, midgame, refreshPeriod,
-        globalCooldown, adNetworks, globalDelay
+        globalDelay, globalCooldown, adNetworks
       );
     }
 
@@ -307,21 +302,17 @@ namespace com.beltelor.LORVARELGame.Config {
   }
 
   public struct SuperAwesomeCfg {
-    /// <summary>
-    /// The field name intersttialId is spelled this way and callers reference it by that exact
-    /// name.
-    /// </summary>
-    public readonly string bannerId, intersttialId;
+    public readonly string bannerId, interstitialId;
     public readonly int bannerRefresh;
 
-    public SuperAwesomeCfg(string bannerId, string intersttialId, int bannerRefresh) {
+    public SuperAwesomeCfg(string bannerId, string interstitialId, int bannerRefresh) {
       this.bannerId = bannerId;
-      this.intersttialId = intersttialId;
+      this.interstitialId = interstitialId;
       this.bannerRefresh = bannerRefresh;
     }
 
     public override string ToString() {
-      return $"SuperAwesomeCfg[bannerId: {bannerId}, intersttialId: {intersttialId}, bannerRefresh: {bannerRefresh}]";
+      return $"SuperAwesomeCfg[bannerId: {bannerId}, interstitialId: {interstitialId}, bannerRefresh: {bannerRefresh}]";
     }
   }
 

@@ -43,7 +43,7 @@ namespace com.beltelor.LORVARELGame.Extensions {
     /// The event category "AB name" and the variant label match registerView, so views and actions
     /// group together in reports.
     /// </summary>
-    public void registerAcion(string action) {
+    public void registerAction(string action) {
       if (useAnalytics)
         LORVARELGame.instance.analytics.Event($"AB {name}", variant.name, action);
     }
