@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace com.beltelor.LORVARELGame.AdNetworks {
   class InmobiInterstitial  {
-    volatile AndroidJavaObject incentivized;
+    volatile AndroidJavaObject interstitial;
     public volatile bool loaded;
     public IncentivisedListener incListener;
     public InterstitialListener interstitialListener;
@@ -27,14 +27,14 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
       obj.Call("loadInterstitial");
       // The object is stored before loaded is raised, so a caller that sees loaded as true can use
       // it.
-      incentivized = obj;
+      interstitial = obj;
       loaded = true;
     }
     public void show() {
-      AndroidActivity.runOnUI(() => { incentivized.Call("show"); });
+      AndroidActivity.runOnUI(() => { interstitial.Call("show"); });
     }
     public string getState() {
-      return incentivized.Call<AndroidJavaObject>("getState").Call<string>("toString").ToLower();
+      return interstitial.Call<AndroidJavaObject>("getState").Call<string>("toString").ToLower();
     }
     public bool isReady() {
       // loaded is checked first because getState needs the object.
